@@ -70,13 +70,11 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None,
         Insert,
         F1,
         F2,
         F3,
         F4,
-        F5,
         F6
     }
 
@@ -93,8 +91,7 @@ namespace UnityEngine
     public enum CursorLockMode
     {
         None,
-        Locked,
-        Confined
+        Locked
     }
 
     public static class Cursor
