@@ -33,14 +33,15 @@ namespace FogHD.Tests
         [Theory]
         [InlineData("REPOVisionMod", "2.5", "fog on 25-75 m", "Main Camera 80,")]
         [InlineData("REPOVisionMod", "1.5", "fog on 20-70 m", "Main Camera 75,")]
-        [InlineData("FogHDMod", "3", "fog on 90-360 m", "Main Camera 1000,")]
-        [InlineData("FogHDMod", "1.5", "fog on 37.5-180 m", "Main Camera 1000,")]
+        [InlineData("FogHDMod", "3", "fog on 30-120 m", "Main Camera 1000,")]
+        [InlineData("FogHDMod", "1.5", "fog on 25-120 m", "Main Camera 1000,")]
         public void ExtendedFogMultipliesTheGameFogWithFloors(string plugin, string multiplier, string fog, string farClip)
         {
             Start(plugin, "[Vision]", "DisableFog = False", "ExtendedFog = True", "FogMultiplier = " + multiplier);
             string frame = host.Frame("");
             Assert.Contains(fog, frame);
             Assert.Contains(farClip, frame);
+            Assert.Contains(fog, host.Frame(""));
         }
 
         [Theory]
