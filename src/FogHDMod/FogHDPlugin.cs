@@ -376,7 +376,7 @@ namespace FogHDMod
         }
     }
 
-    // Patch 1: EnvironmentDirector.FogLogic prefix/postfix
+    // EnvironmentDirector.FogLogic prefix/postfix
     [HarmonyPatch(typeof(EnvironmentDirector), "FogLogic")]
     public static class Patch_EnvironmentDirector_FogLogic
     {
@@ -443,7 +443,7 @@ namespace FogHDMod
         }
     }
 
-    // Patch 2: EnvironmentDirector.AmbientLightLogic postfix
+    // EnvironmentDirector.AmbientLightLogic postfix
     [HarmonyPatch(typeof(EnvironmentDirector), "AmbientLightLogic")]
     public static class Patch_EnvironmentDirector_AmbientLight
     {
@@ -463,7 +463,7 @@ namespace FogHDMod
         }
     }
 
-    // Patch 3: CameraUpdate.LateUpdate prefix
+    // CameraUpdate.LateUpdate prefix
     [HarmonyPatch(typeof(CameraUpdate), "LateUpdate")]
     public static class Patch_CameraUpdate_LateUpdate
     {
@@ -497,7 +497,7 @@ namespace FogHDMod
         }
     }
 
-    // Patch 4: RenderTextureMain.ResetResolution
+    // RenderTextureMain.ResetResolution
     [HarmonyPatch(typeof(RenderTextureMain), "ResetResolution")]
     public static class Patch_RenderTextureMain_ResetResolution
     {
@@ -513,7 +513,7 @@ namespace FogHDMod
         }
     }
 
-    // Patch 5: GraphicsManager.UpdateRenderSize
+    // GraphicsManager.UpdateRenderSize
     [HarmonyPatch(typeof(GraphicsManager), "UpdateRenderSize")]
     public static class Patch_GraphicsManager_UpdateRenderSize
     {
@@ -528,7 +528,7 @@ namespace FogHDMod
         }
     }
 
-    // Patch 6: PostProcessing.Update postfix
+    // PostProcessing.Update postfix
     [HarmonyPatch(typeof(PostProcessing), "Update")]
     public static class Patch_PostProcessing_Update
     {
