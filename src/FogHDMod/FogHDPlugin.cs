@@ -400,11 +400,11 @@ namespace FogHDMod
             else if (FogHDPlugin.ExtendedFog.Value)
             {
                 float mult = FogHDPlugin.FogMultiplier.Value;
-                float currentStart = traverse.Field<float>("FogStartDistanceNew").Value;
-                float currentEnd = traverse.Field<float>("FogEndDistanceNew").Value;
+                float targetStart = traverse.Field<float>("FogStartDistanceNew").Value;
+                float targetEnd = traverse.Field<float>("FogEndDistanceNew").Value;
 
-                traverse.Field("FogStartDistance").SetValue(Mathf.Max(currentStart * mult, 25.0f));
-                traverse.Field("FogEndDistance").SetValue(Mathf.Max(currentEnd * mult, 120.0f));
+                traverse.Field("FogStartDistance").SetValue(Mathf.Max(targetStart * mult, 25.0f));
+                traverse.Field("FogEndDistance").SetValue(Mathf.Max(targetEnd * mult, 120.0f));
             }
         }
 
