@@ -2,6 +2,7 @@ using BepInEx;
 using BepInEx.Configuration;
 using HarmonyLib;
 using UnityEngine;
+using UnityEngine.Rendering.PostProcessing;
 using System.Collections.Generic;
 
 namespace FogHDMod
@@ -539,7 +540,7 @@ namespace FogHDMod
 
             if (FogHDPlugin.DisableGrain.Value)
             {
-                if (profile.TryGetSettings(out UnityEngine.Rendering.PostProcessing.Grain grain))
+                if (profile.TryGetSettings(out Grain grain))
                 {
                     grain.active = false;
                     grain.enabled.value = false;
@@ -548,7 +549,7 @@ namespace FogHDMod
 
             if (FogHDPlugin.DisableMotionBlur.Value)
             {
-                if (profile.TryGetSettings(out UnityEngine.Rendering.PostProcessing.MotionBlur motionBlur))
+                if (profile.TryGetSettings(out MotionBlur motionBlur))
                 {
                     motionBlur.active = false;
                     motionBlur.enabled.value = false;
@@ -557,7 +558,7 @@ namespace FogHDMod
 
             if (FogHDPlugin.DisableLensDistortion.Value)
             {
-                if (profile.TryGetSettings(out UnityEngine.Rendering.PostProcessing.LensDistortion lens))
+                if (profile.TryGetSettings(out LensDistortion lens))
                 {
                     lens.active = false;
                     lens.enabled.value = false;
@@ -566,7 +567,7 @@ namespace FogHDMod
 
             if (FogHDPlugin.DisableChromaticAberration.Value)
             {
-                if (profile.TryGetSettings(out UnityEngine.Rendering.PostProcessing.ChromaticAberration chromatic))
+                if (profile.TryGetSettings(out ChromaticAberration chromatic))
                 {
                     chromatic.active = false;
                     chromatic.enabled.value = false;
@@ -575,7 +576,7 @@ namespace FogHDMod
 
             if (FogHDPlugin.DisableVignette.Value)
             {
-                if (profile.TryGetSettings(out UnityEngine.Rendering.PostProcessing.Vignette vignette))
+                if (profile.TryGetSettings(out Vignette vignette))
                 {
                     vignette.active = false;
                     vignette.enabled.value = false;
